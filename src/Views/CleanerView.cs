@@ -51,8 +51,8 @@ namespace FluentCleaner.Classic.Views
         /// </summary>
         private List<CleanerEntry> _contextEntries = new List<CleanerEntry>();
         private List<TreeNode> _contextNodes = new List<TreeNode>();
-        private readonly ListViewColumnSorter _summarySorter = new ListViewColumnSorter();
-        private readonly ListViewColumnSorter _detailSorter = new ListViewColumnSorter();
+        private readonly Services.ListViewColumnSorter _summarySorter = new Services.ListViewColumnSorter();
+        private readonly Services.ListViewColumnSorter _detailSorter = new Services.ListViewColumnSorter();
         private ListViewItem _contextDetailItem;
 
         private IContainer components;

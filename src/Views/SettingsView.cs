@@ -34,7 +34,7 @@ namespace FluentCleaner.Classic.Views
         /// <summary>
         /// Each page is created once and reused, so it keeps its state between visits.
         /// </summary>
-        private readonly DatabaseSettingsView _database = new DatabaseSettingsView();
+        private readonly BasicSettingsView _database = new BasicSettingsView();
         private readonly ExclusionsSettingsView _exclusions = new ExclusionsSettingsView();
         private readonly PostCleanSettingsView _postClean = new PostCleanSettingsView();
         private readonly HistorySettingsView _history = new HistorySettingsView();

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using FluentCleaner.Classic.Services;
+using FluentCleaner.Models;
+
+namespace FluentCleaner.Services;
+
+/// <summary>
+/// The user's settings, kept as JSON in the program's folder under the user's application data
+/// and loaded once. A missing or unreadable file gives the defaults.
+/// </summary>
+public sealed class AppSettings
+{
+    private static readonly JsonSerializerOptions JsonOptions = new() { WriteIndented = true };
+
+    /// <summary>%AppData%\FluentCleaner, the folder that also holds Custom.ini and auto.log.</summary>
+    public static string SettingsFolder => Path.Combine(
+        Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "FluentCleaner");
+    public static string SettingsPath => Path.Combine(SettingsFolder, "settings.json");
+
+    public static AppSettings Instance { get; private set; } = Load(SettingsPath) ?? new AppSettings();
+
+    public string Language { get; set; } = "";
+    public bool Winapp3Enabled { get; set; }
+
+    public HashSet<string> SelectedEntries { get; set; } = new(StringComparer.OrdinalIgnoreCase);
+    /// <summary>True once the user's ticks have been saved; until then the Default flags apply.</summary>
+    public bool CleanerSelectionInitialized { get; set; }
+    [JsonIgnore]
+    public bool HasSavedCleanerSelection => CleanerSelectionInitialized;
+
+    public bool CleanHistoryEnabled { get; set; } = true;
+    public List<CleanHistoryEntry> CleanHistory { get; set; } = new();
+
+    public bool PostCleanEnabled { get; set; }
+    public string PostCleanCommands { get; set; } = "";
+
+    public bool GlobalExclusionsEnabled { get; set; } = true;
+    public List<string> GlobalExclusions { get; set; } = new();
+
+    public List<string> CookieDomainsToKeep { get; set; } = new();
+
+    public string SchedulerFrequency { get; set; } = "Daily";
+    public string SchedulerTime { get; set; } = "09:00";
+    public bool SchedulerShutdownAfter { get; set; }
+
+    public string AiEndpoint { get; set; } = "";
+    public string AiApiKey { get; set; } = "";
+    public string AiModel { get; set; } = "";
+
+    /// <summary>
+    /// The database files to load, in order: Winapp2.ini beside the exe, then Winapp3.ini when it
+    /// is switched on and present.
+    /// </summary>
+    public List<string> ResolveDatabasePaths()
+    {
+        var paths = new List<string> { DatabaseUpdateService.Winapp2LocalPath };
+        if (Winapp3Enabled && File.Exists(DatabaseUpdateService.Winapp3LocalPath))
+            paths.Add(DatabaseUpdateService.Winapp3LocalPath);
+        return paths;
+    }
+
+    public void Save()
+    {
+        Directory.CreateDirectory(SettingsFolder);
+        File.WriteAllText(SettingsPath, JsonSerializer.Serialize(this, JsonOptions));
+    }
+
+    /// <summary>Reads the saved file again, as a restart would.</summary>
+    public static void Reload() => Instance = Load(SettingsPath) ?? new AppSettings();
+
+    /// <summary>Null when the file is missing, unreadable or holds no settings object.</summary>
+    public static AppSettings? Load(string path)
+    {
+        try
+        {
+            return File.Exists(path)
+                ? JsonSerializer.Deserialize<AppSettings>(File.ReadAllText(path), JsonOptions)
+                : null;
+        }
+        catch
+        {
+            return null;
+        }
+    }
+}
