@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using FluentCleaner.Services;
@@ -32,6 +34,34 @@ internal static class Ui
         }
         return true;
     }
+
+    /// <summary>
+    /// Answers every modal dialog that opens (message boxes included) until disposed: records the
+    /// dialog's text and the text of its labels, then closes it with the next answer of the list
+    /// (the last one repeats).
+    /// </summary>
+    public static IDisposable AnswerDialogs(List<string> seen, params DialogResult[] answers)
+    {
+        var timer = new Timer { Interval = 50 };
+        var known = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+        int next = 0;
+        timer.Tick += (_, _) =>
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !known.Contains(f)).ToList())
+            {
+                known.Add(form);
+                // Mono's message box paints its text itself and keeps it in a private field.
+                var message = form.GetType().GetField("msgbox_text", Any)?.GetValue(form);
+                seen.Add(form.Text + "\n" + message + "\n" + string.Join("\n", Texts(form)));
+                form.DialogResult = answers[Math.Min(next++, answers.Length - 1)];
+            }
+        };
+        timer.Start();
+        return timer;
+    }
+
+    private static IEnumerable<string> Texts(Control control) =>
+        control.Controls.Cast<Control>().SelectMany(c => new[] { c.Text }.Concat(Texts(c)));
 
     /// <summary>Deletes the saved settings and loads the defaults, as a first start would.</summary>
     public static void ResetSettings()
