@@ -20,9 +20,9 @@ namespace FluentCleaner.Classic.Views
     /// </summary>
     public class CleanerView : UserControl
     {
-        private readonly Winapp2Parser _parser = new Winapp2Parser();
-        private readonly DetectionService _detection = new DetectionService();
-        private readonly CustomEntryService _customEntries = new CustomEntryService();
+        private static readonly Winapp2Parser _parser = new Winapp2Parser();
+        private static readonly DetectionService _detection = new DetectionService();
+        private static readonly CustomEntryService _customEntries = new CustomEntryService();
         private readonly CleaningService _cleaner = new CleaningService();
         private readonly Dictionary<TreeNode, List<CleanerEntry>> _categoryEntries = new Dictionary<TreeNode, List<CleanerEntry>>();
         private readonly Dictionary<TreeNode, CleanerEntry> _entryNodes = new Dictionary<TreeNode, CleanerEntry>();
@@ -197,8 +197,9 @@ namespace FluentCleaner.Classic.Views
 
         /// <summary>
         /// Loads and filters entries on a background thread. Only installed programs are shown.
+        /// The command line loads its entries here too.
         /// </summary>
-        private async Task<(List<CleanerEntry> entries, int totalCount)> LoadEntriesCoreAsync()
+        internal static async Task<(List<CleanerEntry> entries, int totalCount)> LoadEntriesCoreAsync()
         {
             var settings = AppSettings.Instance;
             var allEntries = new List<CleanerEntry>();
@@ -750,21 +751,8 @@ namespace FluentCleaner.Classic.Views
 
             if (cleaned.Count > 0)
             {
-                var settings = AppSettings.Instance;
-                if (settings.CleanHistoryEnabled)
-                {
-                    settings.CleanHistory.Add(new CleanHistoryEntry(DateTime.Now, totalBytes, totalCount));
-                    // Trim the log so it can never grow without bound.
-                    const int maxHistoryEntries = 50;
-                    // New runs are appended, so index 0 is the oldest. A 51st run drops the first
-                    // one and the list stays at 50.
-                    while (settings.CleanHistory.Count > maxHistoryEntries)
-                        settings.CleanHistory.RemoveAt(0);
-                }
-                // Settings are saved whether or not history is on.
-                settings.Save();
                 // Runs only when at least one result was cleaned.
-                await PostCleanTaskRunner.RunAsync();
+                await RecordCleanAsync(totalCount, totalBytes);
 
                 // Only rows that were actually cleaned are removed; on a cancellation the
                 // rest stay in lvSummary and _lastScan and are still cleanable.
@@ -780,6 +768,28 @@ namespace FluentCleaner.Classic.Views
             var title = cancelled ? Loc.Get("Cleaner_Cancelled") : Loc.Get("Cleaner_Done");
             SetStatus(Loc.Format("Cleaner_DoneStatus", title, totalCount, ScanResult.FormatBytes(totalBytes)),
                 emphasize: true);
+        }
+
+        /// <summary>
+        /// Adds the history row of a finished clean and runs the post-clean commands; the command
+        /// line's clean does the same.
+        /// </summary>
+        internal static async Task RecordCleanAsync(int totalCount, long totalBytes)
+        {
+            var settings = AppSettings.Instance;
+            if (settings.CleanHistoryEnabled)
+            {
+                settings.CleanHistory.Add(new CleanHistoryEntry(DateTime.Now, totalBytes, totalCount));
+                // Trim the log so it can never grow without bound.
+                const int maxHistoryEntries = 50;
+                // New runs are appended, so index 0 is the oldest. A 51st run drops the first
+                // one and the list stays at 50.
+                while (settings.CleanHistory.Count > maxHistoryEntries)
+                    settings.CleanHistory.RemoveAt(0);
+            }
+            // Settings are saved whether or not history is on.
+            settings.Save();
+            await PostCleanTaskRunner.RunAsync();
         }
 
         private void LvSummary_SizeChanged(object sender, EventArgs e)
