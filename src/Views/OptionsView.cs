@@ -140,8 +140,10 @@ namespace FluentCleaner.Classic.Views
         {
             using var dialog = new SupportDialog();
             dialog.ShowDialog(FindForm());
-            // Supporting in the dialog can change whether the banner may still show.
+            // Supporting in the dialog can change whether the banner may still show and the name
+            // the About page shows.
             RefreshDonationBanner();
+            _about.RefreshSupporterStatus();
         }
 
         private void BtnDonationClose_Click(object? sender, EventArgs e)
