@@ -69,8 +69,15 @@ public class CleaningService
                         token.ThrowIfCancellationRequested();
                         if (result.FileSizes.ContainsKey(file) || IsProtected(file) || IsExcludedFile(file, rules))
                             continue;
-                        result.FilesToDelete.Add(file);
-                        result.FileSizes[file] = new FileInfo(file).Length;
+                        try
+                        {
+                            result.FileSizes[file] = new FileInfo(file).Length;
+                            result.FilesToDelete.Add(file);
+                        }
+                        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                        {
+                            // Gone since it was listed, as cache files often are.
+                        }
                     }
                 }
             }
@@ -121,18 +128,16 @@ public class CleaningService
             foreach (var folder in ExpandPaths(parts[0]).Where(Directory.Exists))
             {
                 token.ThrowIfCancellationRequested();
-                var folders = Directory.GetDirectories(folder, "*", SearchOption.AllDirectories)
-                    .OrderByDescending(dir => dir.Length).Append(folder);
-                foreach (var dir in folders.Where(dir => !IsProtected(dir)))
+                try
                 {
-                    try
-                    {
-                        if (!Directory.EnumerateFileSystemEntries(dir).Any())
-                            Directory.Delete(dir);
-                    }
-                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
-                    {
-                    }
+                    // Deepest first, so a folder is empty once its subfolders are gone.
+                    var folders = Directory.GetDirectories(folder, "*", SearchOption.AllDirectories)
+                        .OrderByDescending(dir => dir.Length).Append(folder);
+                    foreach (var dir in folders.Where(dir => !IsProtected(dir) && !Directory.EnumerateFileSystemEntries(dir).Any()))
+                        Directory.Delete(dir);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
                 }
             }
         }

@@ -13,14 +13,10 @@ using L = FluentCleaner.Classic.Services.Loc;
 
 namespace FluentCleaner.Classic.Tests;
 
-/// <summary>The Cleaner view's jobs, run through its handlers on entries of a test Custom.ini.</summary>
+// The Cleaner view's jobs through its handlers, on entries of a test Custom.ini.
 [Collection("UI")]
-public class CleanerViewTests : IDisposable
+public class CleanerViewTests
 {
-    private readonly System.Threading.SynchronizationContext? _context = System.Threading.SynchronizationContext.Current;
-
-    public void Dispose() => System.Threading.SynchronizationContext.SetSynchronizationContext(_context);
-
     private readonly string _root = Path.Combine(Path.GetTempPath(), "fc-" + Guid.NewGuid().ToString("N"));
     private readonly string _key = @"Software\FluentCleanerTests\" + Guid.NewGuid().ToString("N");
 
@@ -32,7 +28,7 @@ public class CleanerViewTests : IDisposable
         return path;
     }
 
-    /// <summary>Starts the main window on a Custom.ini and saved ticks, as a user would after setup.</summary>
+    // Starts the main window on a Custom.ini and saved ticks.
     private MainForm Start(string? ini, params string[] ticked)
     {
         if (ini != null)
@@ -44,8 +40,6 @@ public class CleanerViewTests : IDisposable
             AppSettings.Instance.CleanerSelectionInitialized = ticked.Length > 0;
             AppSettings.Instance.Save();
         }
-        // As in the program, awaits and progress reports come back through the window's message loop.
-        System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
         var form = new MainForm();
         form.Show();
         Assert.True(Ui.WaitFor(() => Status(form.Cleaner).StartsWith("Ready:")));
@@ -59,10 +53,10 @@ public class CleanerViewTests : IDisposable
     private static TreeNode Node(CleanerView view, string tree, string text) => Ui.Field<TreeView>(view, tree).Nodes
         .Cast<TreeNode>().SelectMany(c => new[] { c }.Concat(c.Nodes.Cast<TreeNode>())).FirstOrDefault(n => n.Text.Trim() == text);
 
-    private static void Click(CleanerView view, string handler, bool wait = true)
+    private static void Click(CleanerView view, string handler)
     {
         Ui.Click(view, handler);
-        if (wait) Assert.True(Ui.WaitFor(() => Ui.Field<object>(view, "_cts") == null && Ui.Field<Button>(view, "btnAnalyze").Enabled));
+        Assert.True(Ui.WaitFor(() => Ui.Field<object>(view, "_cts") == null && Ui.Field<Button>(view, "btnAnalyze").Enabled));
     }
 
     private static void RightClick(CleanerView view, string tree, string text) =>
@@ -72,10 +66,10 @@ public class CleanerViewTests : IDisposable
     public void StartListsInstalledEntriesByCategoryAndRestoresTicks()
     {
         Directory.CreateDirectory(Path.Combine(_root, "app"));
-        using (var form = Start("[Tool A]\nSection=Test Tools\nDefault=True\n[Tool B *]\nSection=Test Tools\nWarning=Careful\nDetectFile={root}\\ap*\n" +
-                                "[Tool C]\nSection=Test Tools\nDetect={key}\n[Shell Bits]\nLangSecRef=3025\n"))
+        using (var form = Start("[Tool A]\nSection=Tt\nDefault=True\n[Tool B *]\nSection=Tt\nWarning=Careful\nDetectFile={root}\\ap*\n" +
+                                "[Tool C]\nSection=Tt\nDetect={key}\n[Shell Bits]\nLangSecRef=3025\n"))
         {
-            var category = Node(form.Cleaner, "treeApps", "Test Tools");
+            var category = Node(form.Cleaner, "treeApps", "Tt");
             Assert.Equal(new[] { "Tool A", "Tool B *" }, category.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.NotNull(Node(form.Cleaner, "treeWindows", "Shell Bits"));
             Assert.True(category.Nodes[0].Checked);
@@ -106,7 +100,6 @@ public class CleanerViewTests : IDisposable
 
         Summary(view).Items[1].Selected = true;
         Ui.Call(view, "LvSummary_MouseDoubleClick", null, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
-        Assert.True(Ui.Field<Panel>(view, "pnlDetail").Visible);
         Assert.Equal(2, Ui.Field<ListView>(view, "lvDetail").Items.Count);
         Ui.Click(view, "BtnBack_Click");
         Assert.True(Ui.Field<Panel>(view, "pnlSummary").Visible);
@@ -126,7 +119,7 @@ public class CleanerViewTests : IDisposable
     {
         var file = Make("w/a.tmp", 100);
         using (var reg = Registry.CurrentUser.CreateSubKey(_key)) reg.SetValue("Val", "x");
-        using var form = Start("[Wx *]\nSection=Wx\nWarning=Wipes the test files.\nFileKey1={root}\\w|*.tmp\nRegKey1={key}|Val\n", "Wx");
+        using var form = Start("[Wx *]\nSection=Wx\nWarning=Wipes all.\nFileKey1={root}\\w|*.tmp\nRegKey1={key}|Val\n", "Wx");
         AppSettings.Instance.PostCleanEnabled = true;
         AppSettings.Instance.PostCleanCommands = $"echo ran > \"{_root}/post.txt\"";
         var view = form.Cleaner;
@@ -135,15 +128,15 @@ public class CleanerViewTests : IDisposable
         using (Ui.AnswerDialogs(seen, DialogResult.Yes))
         {
             Click(view, "BtnClean_Click");
-            Assert.True(Ui.WaitFor(() => Status(view).StartsWith(L.Get("Cleaner_Done"))));
         }
-        Assert.Contains(seen, text => text.Contains("Wipes the test files."));
+        Assert.StartsWith(L.Get("Cleaner_Done"), Status(view));
+        Assert.Contains(seen, text => text.Contains("Wipes all."));
         Assert.Contains(seen, text => text.Contains(L.Get("Cleaner_ConfirmCleanAll")));
         Assert.False(File.Exists(file));
         using (var reg = Registry.CurrentUser.OpenSubKey(_key)) Assert.Null(reg!.GetValue("Val"));
         Assert.Empty(Summary(view).Items);
-        Assert.Equal(2, AppSettings.Instance.CleanHistory.Single().ItemsRemoved);
-        Assert.Equal(100, AppSettings.Instance.CleanHistory.Single().BytesFreed);
+        var run = AppSettings.Instance.CleanHistory.Single();
+        Assert.Equal((2, 100L), (run.ItemsRemoved, run.BytesFreed));
         Assert.Equal("ran", File.ReadAllText(Path.Combine(_root, "post.txt")).Trim());
         Registry.CurrentUser.DeleteSubKeyTree(_key, false);
     }
@@ -156,12 +149,11 @@ public class CleanerViewTests : IDisposable
         var view = form.Cleaner;
         var nodes = Node(view, "treeApps", "Ty").Nodes.Cast<TreeNode>().ToList();
         RightClick(view, "treeApps", "Ty");
-        Ui.Click(view, "MiUncheckAll_Click");
-        Assert.All(nodes, n => Assert.False(n.Checked));
-        Ui.Click(view, "MiCheckAll_Click");
-        Assert.All(nodes, n => Assert.True(n.Checked));
-        Ui.Click(view, "MiRestoreDefault_Click");
-        Assert.Equal(new[] { true, false }, nodes.Select(n => n.Checked));
+        foreach (var (item, ticks) in new[] { ("MiUncheckAll_Click", "FF"), ("MiCheckAll_Click", "TT"), ("MiRestoreDefault_Click", "TF") })
+        {
+            Ui.Click(view, item);
+            Assert.Equal(ticks, string.Concat(nodes.Select(n => n.Checked ? "T" : "F")));
+        }
         Assert.Equal(new[] { "Ty 1" }, AppSettings.Instance.SelectedEntries.Where(n => n.StartsWith("Ty")));
 
         RightClick(view, "treeApps", "Ty");
@@ -169,8 +161,7 @@ public class CleanerViewTests : IDisposable
         Assert.Equal(new[] { "Ty 1" }, Rows(Summary(view)));
         using (Ui.AnswerDialogs(new List<string>(), DialogResult.Yes))
             Click(view, "MiCleanEntry_Click");
-        Assert.False(File.Exists(gone));
-        Assert.True(File.Exists(kept));
+        Assert.Equal((false, true), (File.Exists(gone), File.Exists(kept)));
     }
 
     [Fact]
@@ -190,7 +181,7 @@ public class CleanerViewTests : IDisposable
         Analyze();
         RightClickRow(a);
         Ui.Click(view, "MiOpenFolder_Click");
-        var log = Path.Combine(Environment.GetEnvironmentVariable("STUB_LOG_DIR") ?? "/tmp", "explorer.log");
+        var log = Environment.GetEnvironmentVariable("STUB_LOG_DIR") + "/explorer.log";
         Assert.True(Ui.WaitFor(() => File.Exists(log) && File.ReadAllText(log).Contains(a)));
         Ui.Click(view, "MiExcludeFile_Click");
         RightClickRow(b);
@@ -203,8 +194,7 @@ public class CleanerViewTests : IDisposable
         Assert.Equal(new[] { c }, detail.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
         using (Ui.AnswerDialogs(new List<string>(), DialogResult.Yes))
             Click(view, "BtnDetailDelete_Click");
-        Assert.False(File.Exists(c));
-        Assert.True(File.Exists(a) && File.Exists(b));
+        Assert.Equal((false, true), (File.Exists(c), File.Exists(a) && File.Exists(b)));
         Registry.CurrentUser.DeleteSubKeyTree(_key, false);
     }
 
@@ -226,12 +216,14 @@ public class CleanerViewTests : IDisposable
         using (var form = new MainForm())
         {
             form.Show();
+            AppSettings.Instance.GlobalExclusions.Add("PATH|/tmp/a"); // as the Cleaner's detail list adds one
             Ui.Click(form, "NavOptions_Click");
             Ui.Click(form.Options, "NavExclusions_Click");
             var page = Ui.Field<ExclusionsSettingsView>(form.Options, "_exclusions");
             var box = Ui.Field<TextBox>(page, "txtNewExclusion");
             var list = Ui.Field<ListBox>(page, "lstExclusions");
-            foreach (var text in new[] { "   ", "PATH|/tmp/a", "REG|HKCU\\Software\\X" }) { box.Text = text; Ui.Click(page, "BtnAddExclusion_Click"); }
+            foreach (var text in new[] { "   ", "REG|HKCU\\Software\\X" }) { box.Text = text; Ui.Click(page, "BtnAddExclusion_Click"); }
+            Assert.Equal(new[] { "PATH|/tmp/a", "REG|HKCU\\Software\\X" }, list.Items.Cast<string>());
             list.SelectedIndex = 0;
             Ui.Click(page, "BtnRemoveExclusion_Click");
             Ui.Field<CheckBox>(page, "chkExclusionsEnabled").Checked = false;

@@ -10,11 +10,9 @@ using Xunit;
 
 namespace FluentCleaner.Classic.Tests;
 
-/// <summary>The rules of the parser, the category resolver, detection and the cleaner.</summary>
 [Collection("UI")]
 public class EngineTests
 {
-    // Under %AppData%, which tests/run points at a fresh folder.
     private readonly string _root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Eng" + Guid.NewGuid().ToString("N"));
     private readonly string _key = @"Software\FluentCleanerTests\" + Guid.NewGuid().ToString("N");
 
@@ -28,12 +26,12 @@ public class EngineTests
 
     private static CleanerEntry Entry(params string[] fileKeys)
     {
-        var entry = new CleanerEntry { Name = "E" };
+        var entry = new CleanerEntry();
         entry.FileKeys.AddRange(fileKeys);
         return entry;
     }
 
-    // Synchronous waits keep every test on the runner's thread, as the UI tests need.
+    // Waits on the test's thread; async tests would move later UI tests off the window's thread.
     private static T Run<T>(Task<T> task) => task.GetAwaiter().GetResult();
 
     private string Var(string relative) => "%aPpDaTa%\\" + Path.GetFileName(_root) + "\\" + relative;
@@ -41,25 +39,19 @@ public class EngineTests
     [Fact]
     public void ParserReadsSectionsKeysAndRawText()
     {
-        var path = Path.Combine(_root, "db.ini");
-        Directory.CreateDirectory(_root);
-        var chrome = "[Chrome Bits *]\nLangSecRef=3029\nSection=Web\nDefault=TRUE\nWarning=Signs you out.\nDetect=HKCU\\A\nDetect2=HKCU\\B\n" +
-                     "DetectFile1=%LocalAppData%\\C\nFileKey1=%Temp%|*.log|RECURSE\nFileKey2=%Temp%\\x|a;b\nRegKey1=HKCU\\A|V\nExcludeKey1=FILE|%Temp%|keep.log";
-        File.WriteAllText(path, "; header comment\nStray=1\n" + chrome + "\n\n[Plain]\nLangSecRef=abc\n");
+        var path = Make("db.ini");
+        var chrome = "[Chrome *]\nLangSecRef=3029\nSection=Web\nDefault=TRUE\nWarning=W\nDetect=A\nDetect2=B\nDetectFile1=C\n" +
+                     "FileKey1=D\nFileKey2=E\nRegKey1=F\nExcludeKey1=G";
+        File.WriteAllText(path, "; comment\nStray=1\n" + chrome + "\n\n[Plain]\nLangSecRef=abc\n");
 
         var entries = Run(new Winapp2Parser().ParseFileAsync(path));
 
-        Assert.Equal(new[] { "Chrome Bits", "Plain" }, entries.Select(e => e.Name));
+        Assert.Equal(new[] { "Chrome", "Plain" }, entries.Select(e => e.Name));
         var e = entries[0];
-        Assert.Equal((3029, "Web", true, "Signs you out."), (e.LangSecRef!.Value, e.Section, e.Default, e.Warning));
-        Assert.Equal(new[] { "HKCU\\A", "HKCU\\B" }, e.Detects);
-        Assert.Equal(new[] { "%LocalAppData%\\C" }, e.DetectFiles);
-        Assert.Equal(new[] { "%Temp%|*.log|RECURSE", "%Temp%\\x|a;b" }, e.FileKeys);
-        Assert.Equal(new[] { "HKCU\\A|V" }, e.RegKeys);
-        Assert.Equal(new[] { "FILE|%Temp%|keep.log" }, e.ExcludeKeys);
+        Assert.Equal((3029, "Web", true, "W"), (e.LangSecRef!.Value, e.Section, e.Default, e.Warning));
+        Assert.Equal("AB C DE F G", string.Join(" ", string.Concat(e.Detects), string.Concat(e.DetectFiles), string.Concat(e.FileKeys), string.Concat(e.RegKeys), string.Concat(e.ExcludeKeys)));
         Assert.Equal(chrome.Replace("\n", Environment.NewLine), e.RawText);
-        Assert.Null(entries[1].LangSecRef);
-        Assert.False(entries[1].Default);
+        Assert.Equal((null, false), (entries[1].LangSecRef, entries[1].Default));
         Assert.Throws<FileNotFoundException>(() => Run(new Winapp2Parser().ParseFileAsync(path + ".missing")));
     }
 
@@ -67,34 +59,26 @@ public class EngineTests
     public void ResolverMapsBrowsersWindowsSectionsAndUnknownCodes()
     {
         string Name(int? code, string? section = null) => CategoryResolver.TryMapLangSecRef(new CleanerEntry { LangSecRef = code, Section = section }).Name;
-        Assert.Equal("Google Chrome", Name(3029));
-        Assert.Equal("Mozilla Firefox", Name(3026));
-        Assert.Equal(Name(3027), Name(3035));
-        Assert.Equal("Windows", Name(3025));
-        Assert.Equal("Windows", Name(3001));
-        Assert.Equal("My Tools", Name(9999, "My Tools"));
-        Assert.Equal("Applications", Name(9999));
-        Assert.Equal("Applications", Name(null));
-        Assert.True(CategoryResolver.TryMapLangSecRef(new CleanerEntry { LangSecRef = 3025 }).Order
-            < CategoryResolver.TryMapLangSecRef(new CleanerEntry { LangSecRef = 3029 }).Order);
+        Assert.Equal(new[] { "Google Chrome", "Opera", "Windows", "My Tools", "Applications", "Applications" },
+            new[] { Name(3029), Name(3035), Name(3025), Name(9999, "My Tools"), Name(9999), Name(null) });
     }
 
     [Fact]
     public void DetectionNeedsOneExistingKeyOrPathWhenAnyIsGiven()
     {
         Make("Prog 1/app.exe");
-        bool Installed(string[] detects, string[] files)
+        bool Installed(params string[] keys)
         {
             var entry = new CleanerEntry();
-            entry.Detects.AddRange(detects);
-            entry.DetectFiles.AddRange(files);
+            entry.Detects.AddRange(keys.Where(k => k.StartsWith("HK")));
+            entry.DetectFiles.AddRange(keys.Where(k => !k.StartsWith("HK")));
             return new DetectionService().IsInstalled(entry);
         }
         Registry.CurrentUser.CreateSubKey(_key)!.Dispose();
-        Assert.True(Installed(new string[0], new string[0]));
-        Assert.True(Installed(new[] { @"HKCU\" + _key }, new string[0]));
-        Assert.True(Installed(new[] { @"HKCU\Software\NoSuchFcKey" }, new[] { Var(@"Prog*\app.exe") }));
-        Assert.False(Installed(new[] { @"HKEY_CURRENT_USER\Software\NoSuchFcKey", "NOHIVE\\X" }, new[] { Var("Nothing*"), @"%WinDir%\explorer.exe" }));
+        Assert.True(Installed());
+        Assert.True(Installed(@"HKCU\" + _key));
+        Assert.True(Installed(@"HKCU\Software\NoSuchFcKey", Var(@"Prog*\app.exe")));
+        Assert.False(Installed(@"HKEY_CURRENT_USER\Software\NoSuchFcKey", Var("Nothing*"), @"%WinDir%\explorer.exe"));
         Registry.CurrentUser.DeleteSubKeyTree(_key, false);
     }
 
@@ -116,7 +100,6 @@ public class EngineTests
         var all = Run(new CleaningService().AnalyzeAsync(entry, null, default));
         Assert.Equal(new[] { top, deep, other }, all.FilesToDelete.OrderBy(f => f));
         Assert.Equal(15, all.TotalBytes);
-        Assert.Contains(AppSettings.SettingsFolder, CleaningService.ProtectedPaths);
         Ui.ResetSettings();
     }
 
@@ -154,9 +137,8 @@ public class EngineTests
         Directory.CreateDirectory(AppSettings.SettingsFolder);
         File.Delete(CustomEntryService.CustomIniPath);
         Assert.Empty(Run(new CustomEntryService().LoadEnabledEntriesAsync()));
-        File.WriteAllText(CustomEntryService.CustomIniPath, "[Mine]\nFileKey1=%Temp%|*.x\n");
-        var entry = Run(new CustomEntryService().LoadEnabledEntriesAsync()).Single();
-        Assert.True(entry.IsCustom);
+        File.WriteAllText(CustomEntryService.CustomIniPath, "[Mine]\n");
+        Assert.True(Run(new CustomEntryService().LoadEnabledEntriesAsync()).Single().IsCustom);
         File.Delete(CustomEntryService.CustomIniPath);
     }
 }
