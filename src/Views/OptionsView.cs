@@ -88,6 +88,8 @@ namespace FluentCleaner.Classic.Views
         private void NavExclusions_Click(object? sender, EventArgs e)
         {
             SelectSubNavButton(btnNavExclusions);
+            // Reloaded on each visit, since the Cleaner's detail list adds exclusions meanwhile.
+            _exclusions.LoadFromSettings();
             ShowPage(_exclusions, Loc.Get("Options_TitleExclusions"), Loc.Get("Options_SubtitleExclusions"));
         }
 
@@ -140,8 +142,10 @@ namespace FluentCleaner.Classic.Views
         {
             using var dialog = new SupportDialog();
             dialog.ShowDialog(FindForm());
-            // Supporting in the dialog can change whether the banner may still show.
+            // Supporting in the dialog can change whether the banner may still show and the name
+            // the About page shows.
             RefreshDonationBanner();
+            _about.RefreshSupporterStatus();
         }
 
         private void BtnDonationClose_Click(object? sender, EventArgs e)
