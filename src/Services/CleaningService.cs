@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using FluentCleaner.Classic.Services;
 using FluentCleaner.Models;
 using Microsoft.Win32;
 
@@ -109,8 +110,9 @@ public class CleaningService
             token.ThrowIfCancellationRequested();
             try
             {
-                // A file gone since the analysis, or in use, is skipped.
-                if (!File.Exists(file))
+                // A file gone since the analysis, or in use, is skipped; so is a cookie store that
+                // keeps the keep list's cookies.
+                if (!File.Exists(file) || CookieService.KeepCookies(file))
                     continue;
                 File.Delete(file);
                 count++;

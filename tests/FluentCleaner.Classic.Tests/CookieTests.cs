@@ -60,6 +60,9 @@ public class CookieTests
         return view;
     }
 
+    // Waits on the test's thread, as EngineTests does.
+    private static T Run<T>(System.Threading.Tasks.Task<T> task) => task.GetAwaiter().GetResult();
+
     private static string[] Items(ListView list) => list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
 
     private static CookiesSettingsView Refreshed()
@@ -142,6 +145,21 @@ public class CookieTests
         string export = file + ".txt";
         using (AnswerFileDialog(export)) Ui.Click(page, "Export_Click");
         Assert.Equal(new[] { "ads.net", "example.com" }, File.ReadAllLines(export));
+    }
+
+    [Fact]
+    public void CleaningACookieEntryKeepsTheKeptDomainsCookiesOrWithoutAKeepListDeletesTheStore()
+    {
+        MakeStores();
+        var entry = Run(new Winapp2Parser().ParseFileAsync(DatabaseUpdateService.Winapp2LocalPath)).Single(e => e.Name == "Mozilla Firefox Cookies");
+        var service = new CleaningService();
+        AppSettings.Instance.CookieDomainsToKeep = new() { "shop.org" };
+        Run(service.CleanAsync(Run(service.AnalyzeAsync(entry, null, default)), null, default));
+        Assert.Equal(new[] { ".Shop.org" }, Sql(Firefox, "SELECT host FROM moz_cookies"));
+
+        AppSettings.Instance.CookieDomainsToKeep.Clear();
+        Run(service.CleanAsync(Run(service.AnalyzeAsync(entry, null, default)), null, default));
+        Assert.False(File.Exists(Firefox));
     }
 
     [Fact]
