@@ -118,14 +118,13 @@ internal static class CookieService
         using var connection = Open(store);
         using var transaction = connection.BeginTransaction();
         using var command = connection.CreateCommand();
-        // A domain's cookies are stored under the host itself and under its dotted form.
-        command.CommandText = $"DELETE FROM {store.Table} WHERE {store.Column} IN ($host, $dotted)";
-        var host = command.Parameters.Add("$host", SqliteType.Text);
-        var dotted = command.Parameters.Add("$dotted", SqliteType.Text);
+        // A domain's cookies are stored under the host itself and under its dotted form, in any
+        // case: the host is normalized as NormalizeDomain does.
+        command.CommandText = $"DELETE FROM {store.Table} WHERE ltrim(lower(trim({store.Column})), '.') = $domain";
+        var parameter = command.Parameters.Add("$domain", SqliteType.Text);
         foreach (string domain in domains)
         {
-            host.Value = domain;
-            dotted.Value = "." + domain;
+            parameter.Value = domain;
             command.ExecuteNonQuery();
         }
         transaction.Commit();

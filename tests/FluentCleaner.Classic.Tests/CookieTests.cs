@@ -28,7 +28,7 @@ public class CookieTests
         Store(Opera, "CREATE TABLE cookies(host_key TEXT NOT NULL, name TEXT NOT NULL)", "cookies", "host_key",
             ".example.com", "example.com", "mail.example.com", ".ads.net");
         Store(Firefox, "CREATE TABLE moz_cookies(id INTEGER PRIMARY KEY, name TEXT, host TEXT)", "moz_cookies", "host",
-            ".Shop.org", ".example.com");
+            ".Shop.org", ".Example.COM");
         string broken = Path.Combine(Roaming, "Opera Software", "Opera GX Stable", "Cookies");
         Directory.CreateDirectory(Path.GetDirectoryName(broken));
         File.WriteAllText(broken, "not a database");
