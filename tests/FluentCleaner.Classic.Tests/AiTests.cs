@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
@@ -100,7 +99,9 @@ public class AiTests
         using (StartStandIn(out var url))
         {
             Use(url.Replace("/v1/", "/v2/"), "sk-test");
-            Assert.Contains("404", Assert.IsType<HttpRequestException>(Failure()).Message);
+            var error = Failure();
+            Assert.Equal("HttpRequestException", error.GetType().Name);
+            Assert.Contains("404", error.Message);
         }
 
         // Accepts the connection and never answers.
