@@ -35,8 +35,9 @@ namespace FluentCleaner.Classic.Views
         }
 
         /// <summary>
-        /// With no API key saved, says where to set one and sends nothing. Otherwise shows the
-        /// answer, or the error when the request fails or times out.
+        /// The waiting text set on creation stays until the answer comes. With no API key saved,
+        /// says where to set one and sends nothing. Otherwise shows the answer, or the error when
+        /// the request fails or times out.
         /// </summary>
         public async Task LoadAsync(CleanerEntry entry)
         {
@@ -45,7 +46,6 @@ namespace FluentCleaner.Classic.Views
                 txtAnswer.Text = Loc.Get("Explain_NoKey");
                 return;
             }
-            txtAnswer.Text = Loc.Get("Explain_Waiting");
             try
             {
                 // Set as lines, because answers break lines with \n alone, which a Windows text box
