@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
+using System.IO;
 using System.Windows.Forms;
 using FluentCleaner.Classic.Services;
 using FluentCleaner.Classic.Views;
@@ -16,13 +16,25 @@ using Xunit;
 namespace FluentCleaner.Classic.Tests;
 
 [Collection("UI")]
-public class AiTests
+public class AiTests : IDisposable
 {
-    private static readonly CleanerEntry Entry = new()
+    // A section as written in a database file, comment and unknown key included.
+    private const string Source = "[Foo Viewer *]\r\n; its caches\r\nSection=Foo\r\nHint=x\r\nFileKey1=%AppData%\\Foo\\Cache|*.*|RECURSE\r\nRegKey1=HKCU\\Software\\Foo|MRU";
+    private static readonly CleanerEntry Entry = new() { Name = "Foo Viewer", RawText = Source };
+
+    // Starts the main window on a Custom.ini holding Source and right-clicks the entry in the tree.
+    private static MainForm StartOnEntry()
     {
-        Name = "Foo Viewer *",
-        RawText = "[Foo Viewer *]\r\nLangSecRef=3021\r\nFileKey1=%AppData%\\Foo\\Cache|*.*|RECURSE\r\nRegKey1=HKCU\\Software\\Foo|MRU"
-    };
+        Directory.CreateDirectory(AppSettings.SettingsFolder);
+        File.WriteAllText(CustomEntryService.CustomIniPath, "; custom\r\n" + Source + "\r\n\r\n[Other]\r\nSection=Foo\r\n");
+        var form = new MainForm();
+        form.Show();
+        var nodes = Ui.Field<Dictionary<TreeNode, CleanerEntry>>(form.Cleaner, "_entryNodes");
+        Assert.True(Ui.WaitFor(() => nodes.Values.Any(e => e.Name == "Foo Viewer")));
+        var node = nodes.Single(kv => kv.Value.Name == "Foo Viewer").Key;
+        Ui.Call(form.Cleaner, "Tree_NodeMouseClick", node.TreeView, new TreeNodeMouseClickEventArgs(node, MouseButtons.Right, 1, 0, 0));
+        return form;
+    }
 
     [Fact]
     public void AiPageValuesAreThereAfterRestart()
@@ -50,8 +62,7 @@ public class AiTests
     {
         using var server = StartStandIn(out var url);
         Use(url, "sk-test");
-        using var view = new CleanerView();
-        typeof(CleanerView).GetField("_contextEntry", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(view, Entry);
+        using var form = StartOnEntry();
         string? shown = null;
         var end = DateTime.Now.AddSeconds(15);
         using var timer = new Timer { Interval = 50, Enabled = true };
@@ -65,9 +76,9 @@ public class AiTests
                 dlg.Close();
             }
         };
-        Ui.Click(view, "MiExplainEntry_Click");
+        Ui.Click(form.Cleaner, "MiExplainEntry_Click");
 
-        Assert.StartsWith("Explain with AI|Foo Viewer *|Foo Viewer * is an entry", shown);
+        Assert.StartsWith("Explain with AI|Foo Viewer|Foo Viewer is an entry", shown);
         Assert.Contains("%AppData%\\Foo\\Cache (files matching *.*, subfolders too)", shown);
         Assert.Contains("HKCU\\Software\\Foo (value MRU)", shown);
     }
@@ -122,17 +133,19 @@ public class AiTests
     }
 
     [Fact]
-    public void ShowSourceShowsTheEntrysText()
+    public void ShowSourceShowsTheEntrysTextAsInTheFile()
     {
-        using var view = new CleanerView();
-        typeof(CleanerView).GetField("_contextEntry", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(view, Entry);
+        Ui.ResetSettings();
+        using var form = StartOnEntry();
         var seen = new List<string>();
         using (Ui.AnswerDialogs(seen, DialogResult.Cancel))
-            Ui.Click(view, "MiShowSource_Click");
+            Ui.Click(form.Cleaner, "MiShowSource_Click");
 
-        Assert.Equal("Source of Foo Viewer *", seen.Single().Split('\n')[0]);
-        Assert.Contains(Entry.RawText.Replace("\r\n", Environment.NewLine), seen.Single());
+        Assert.Equal("Source of Foo Viewer", seen.Single().Split('\n')[0]);
+        Assert.EndsWith("\n" + Source.Replace("\r\n", Environment.NewLine) + "\nClose", seen.Single());
     }
+
+    public void Dispose() => File.Delete(CustomEntryService.CustomIniPath);
 
     private static Exception Failure()
     {
