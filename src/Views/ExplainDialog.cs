@@ -78,7 +78,7 @@ namespace FluentCleaner.Classic.Views
             this.lblName.Location = new Point(12, 12);
             this.lblName.Name = "lblName";
             this.lblName.Size = new Size(536, 24);
-            this.lblName.TabIndex = 0;
+            this.lblName.TabIndex = 2;
 
             this.txtAnswer.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.txtAnswer.Location = new Point(12, 44);
@@ -94,7 +94,7 @@ namespace FluentCleaner.Classic.Views
             this.btnClose.Location = new Point(458, 354);
             this.btnClose.Name = "btnClose";
             this.btnClose.Size = new Size(90, 26);
-            this.btnClose.TabIndex = 2;
+            this.btnClose.TabIndex = 0;
             this.btnClose.Text = "Close";
             this.btnClose.UseVisualStyleBackColor = true;
 

@@ -50,7 +50,7 @@ namespace FluentCleaner.Classic.Views
             this.txtSource.ReadOnly = true;
             this.txtSource.ScrollBars = ScrollBars.Both;
             this.txtSource.Size = new Size(616, 380);
-            this.txtSource.TabIndex = 0;
+            this.txtSource.TabIndex = 1;
             this.txtSource.WordWrap = false;
 
             this.btnClose.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
@@ -58,7 +58,7 @@ namespace FluentCleaner.Classic.Views
             this.btnClose.Location = new Point(538, 402);
             this.btnClose.Name = "btnClose";
             this.btnClose.Size = new Size(90, 26);
-            this.btnClose.TabIndex = 1;
+            this.btnClose.TabIndex = 0;
             this.btnClose.Text = "Close";
             this.btnClose.UseVisualStyleBackColor = true;
 
