@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using FluentCleaner.Classic.Services;
 using FluentCleaner.Classic.Views.Settings;
+using FluentCleaner.Models;
 using FluentCleaner.Services;
 using Xunit;
 
@@ -79,23 +81,23 @@ public class BasicSettingsTests
             Assert.Contains(Loc.Get("Common_RestartMessage"), seen[0]);
             Assert.Equal(two, File.ReadAllText(Winapp2));
             Assert.Equal(three, File.ReadAllText(Winapp3));
-            // Saved before the prompt, so the new instance loads Winapp3 too.
-            AppSettings.Reload();
-            Assert.Contains(Winapp3, AppSettings.Instance.ResolveDatabasePaths());
+            // Saved before the prompt, so the new instance lists the entries of both new files.
+            Assert.Subset(new HashSet<string> { "Served Two", "Served Three" }, ListedAfterRestart());
         }
         finally
         {
             server.Kill();
             File.WriteAllText(Winapp2, original);
             File.Delete(Winapp3);
+            Directory.Delete(folder, true);
         }
     }
 
     [Fact]
-    public void Winapp3SwitchDecidesWhetherItsFileLoads()
+    public void Winapp3SwitchShowsOrHidesItsEntriesAfterRestart()
     {
         Ui.ResetSettings();
-        File.WriteAllText(Winapp3, "[Third *]\n");
+        File.WriteAllText(Winapp3, "[Third *]\nSection=Windows\n");
         try
         {
             var page = new BasicSettingsView();
@@ -104,8 +106,7 @@ public class BasicSettingsTests
                 Ui.Field<CheckBox>(page, "chkWinapp3").Checked = on;
                 page.Save();
                 AppSettings.Instance.Save();
-                AppSettings.Reload();
-                Assert.Equal(on, AppSettings.Instance.ResolveDatabasePaths().Contains(Winapp3));
+                Assert.Equal(on, ListedAfterRestart().Contains("Third"));
             }
         }
         finally
@@ -134,6 +135,18 @@ public class BasicSettingsTests
         Assert.True(Ui.Field<Button>(page, "btnUpdate").Enabled);
         Assert.Equal(before, File.ReadAllText(Winapp2));
         Assert.False(File.Exists(Winapp3));
+    }
+
+    /// <summary>Reads the settings again and starts the main window, as a restart does.</summary>
+    private static HashSet<string> ListedAfterRestart()
+    {
+        AppSettings.Reload();
+        using var form = new MainForm();
+        form.Show();
+        Assert.True(Ui.WaitFor(() => Ui.Field<TextBox>(form.Cleaner, "lblSummaryText").Text.StartsWith("Ready:")));
+        var names = new HashSet<string>(Ui.Field<List<CleanerEntry>>(form.Cleaner, "_allEntries").Select(e => e.Name));
+        form.Close();
+        return names;
     }
 
     /// <summary>Starts stubs/database-server.py on port 443 and waits until it serves.</summary>
