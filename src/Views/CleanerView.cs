@@ -645,6 +645,9 @@ namespace FluentCleaner.Classic.Views
                 SetBusy(false);
             }
 
+            // Progress reports that the last entry posted are handled first, so none of them
+            // overwrites the summary below.
+            await Task.Yield();
             _summarySorter.KeySelector = SummarySortKey;
             // Column 3 is the size column and its key is TotalBytes, so the largest results come
             // first.
@@ -763,6 +766,8 @@ namespace FluentCleaner.Classic.Views
                 }
             }
 
+            // As after an analysis, the queued progress reports go first.
+            await Task.Yield();
             // The buttons stay disabled until the post-clean tasks and list updates have finished.
             SetBusy(false);
             var title = cancelled ? Loc.Get("Cleaner_Cancelled") : Loc.Get("Cleaner_Done");
