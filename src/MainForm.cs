@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using FluentCleaner.Classic.Services;
 using FluentCleaner.Classic.Views;
@@ -16,6 +21,7 @@ public class MainForm : Form
     private readonly NavigationManager _nav;
     private readonly CleanerView _cleaner = new();
     private readonly OptionsView _options = new();
+    private readonly string? _handoffFile;
 
     private IContainer components;
     private Panel pnlNav;
@@ -23,12 +29,16 @@ public class MainForm : Form
     private Button btnNavOptions;
     private Panel pnlContent;
 
-    public MainForm()
+    /// <param name="handoffFile">A selection file from /FROMCRAPCHECK, analyzed once the entries
+    /// have loaded; null when there is none.</param>
+    public MainForm(string? handoffFile = null)
     {
         InitializeComponent();
         ApplyLocalization();
         _nav = new NavigationManager(pnlContent);
         ShowView(_cleaner, btnNavCleaner);
+        _handoffFile = handoffFile;
+        _options.HandoffRequested += async path => await RunHandoffAsync(path);
     }
 
     internal CleanerView Cleaner => _cleaner;
@@ -45,7 +55,55 @@ public class MainForm : Form
     {
         base.OnShown(e);
         await _cleaner.LoadEntriesAsync();
+        if (_handoffFile != null)
+            await RunHandoffAsync(_handoffFile);
     }
+
+    /// <summary>
+    /// Reads a selection file, a JSON array of entry names, and analyzes exactly those entries on
+    /// the Cleaner view. A file that cannot be read or is no such array, and a refusal while a run
+    /// is active, show as messages and nothing is analyzed.
+    /// </summary>
+    internal async Task RunHandoffAsync(string path)
+    {
+        HashSet<string> names;
+        try
+        {
+            var list = JsonSerializer.Deserialize<string[]>(File.ReadAllText(path));
+            // "null" and null items parse, but are no names.
+            if (list == null || list.Contains(null))
+                throw new JsonException();
+            names = new HashSet<string>(list, StringComparer.OrdinalIgnoreCase);
+        }
+        catch (JsonException)
+        {
+            ShowHandoffMessage(Loc.Format("Handoff_NotNames", path));
+            return;
+        }
+        catch (Exception ex)
+        {
+            ShowHandoffMessage(Loc.Format("Handoff_ReadFailed", path, ex.Message));
+            return;
+        }
+
+        ShowView(_cleaner, btnNavCleaner);
+        List<string> skipped;
+        try
+        {
+            skipped = await _cleaner.AnalyzeCrapCheckThisHandoffAsync(names);
+        }
+        catch (InvalidOperationException ex)
+        {
+            // Thrown with Handoff_Busy while an analysis or clean runs.
+            ShowHandoffMessage(ex.Message);
+            return;
+        }
+        if (skipped.Count > 0)
+            ShowHandoffMessage(Loc.Format("Handoff_Skipped", string.Join(Environment.NewLine, skipped)));
+    }
+
+    private void ShowHandoffMessage(string text) =>
+        MessageBox.Show(this, text, Loc.Get("Options_TitleHandoff"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 
     protected override void OnFormClosing(FormClosingEventArgs e)
     {

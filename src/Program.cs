@@ -16,6 +16,8 @@ internal static class Program
 
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
-        Application.Run(new MainForm());
+        // /FROMCRAPCHECK <file> hands a selection file to the main window.
+        var handoff = Array.FindIndex(args, a => string.Equals(a, "/FROMCRAPCHECK", StringComparison.OrdinalIgnoreCase));
+        Application.Run(new MainForm(handoff >= 0 && handoff + 1 < args.Length ? args[handoff + 1] : null));
     }
 }
