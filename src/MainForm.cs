@@ -99,11 +99,11 @@ public class MainForm : Form
             return;
         }
         if (skipped.Count > 0)
-            ShowHandoffMessage(Loc.Format("Handoff_Skipped", string.Join(Environment.NewLine, skipped)));
+            ShowHandoffMessage(Loc.Format("Handoff_Skipped", string.Join(Environment.NewLine, skipped)), MessageBoxIcon.Information);
     }
 
-    private void ShowHandoffMessage(string text) =>
-        MessageBox.Show(this, text, Loc.Get("Options_TitleHandoff"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+    private void ShowHandoffMessage(string text, MessageBoxIcon icon = MessageBoxIcon.Warning) =>
+        MessageBox.Show(this, text, Loc.Get("Options_TitleHandoff"), MessageBoxButtons.OK, icon);
 
     protected override void OnFormClosing(FormClosingEventArgs e)
     {
