@@ -50,9 +50,12 @@ public class HandoffTests : IDisposable
 
     private static MainForm Start(string? handoffFile = null)
     {
+        Console.WriteLine("START T" + System.Threading.Thread.CurrentThread.ManagedThreadId + " " + System.Threading.SynchronizationContext.Current);
+        Console.WriteLine("START T" + System.Threading.Thread.CurrentThread.ManagedThreadId + " " + System.Threading.SynchronizationContext.Current);
         var form = new MainForm(handoffFile);
         form.Show();
-        Assert.True(Ui.WaitFor(() => Ticked(form).Length > 0));
+        if (!Ui.WaitFor(() => Ticked(form).Length > 0)) { System.Diagnostics.Process.Start("kill", "-QUIT " + System.Diagnostics.Process.GetCurrentProcess().Id).WaitForExit(); System.Threading.Thread.Sleep(2000); }
+        Assert.True(Ui.WaitFor(() => Ticked(form).Length > 0), "DEBUG T" + System.Threading.Thread.CurrentThread.ManagedThreadId + " " + System.Threading.SynchronizationContext.Current + " " + Status(form) + "|" + Ui.Field<Dictionary<TreeNode, CleanerEntry>>(form.Cleaner, "_entryNodes").Count + "|" + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.Text + f.Modal)) + File.ReadAllText(AppSettings.SettingsPath));
         return form;
     }
 
@@ -96,7 +99,7 @@ public class HandoffTests : IDisposable
     public void CommandLineFileIsAnalyzedOnceTheEntriesHaveLoaded()
     {
         using var form = Start(Selection("[\"Handoff A\", \"Handoff B\"]"));
-        Assert.True(Ui.WaitFor(() => Status(form).StartsWith(Loc.Format("Handoff_Received", 2))));
+        Assert.True(Ui.WaitFor(() => Status(form).StartsWith(Loc.Format("Handoff_Received", 2))), "DEBUG " + Status(form) + "|" + string.Join(",", Ticked(form)));
         Assert.Equal(new[] { "Handoff A", "Handoff B" }, Ticked(form));
     }
 
@@ -131,10 +134,18 @@ public class HandoffTests : IDisposable
     public void HandoffWhileAnAnalysisRunsIsRefusedWithTheBusyMessage()
     {
         using var form = Start();
-        Ui.Click(form.Cleaner, "BtnAnalyze_Click");
-        Run(form, Selection("[\"Handoff A\"]"));
+        var path = Selection("[\"Handoff A\"]");
+        System.Threading.Tasks.Task? handoff = null;
+        // The analysis writes its first status before it awaits anything, so the handoff comes mid-run.
+        Ui.Field<TextBox>(form.Cleaner, "lblSummaryText").TextChanged += (_, _) => handoff ??= form.RunHandoffAsync(path);
+        using (Ui.AnswerDialogs(_seen, DialogResult.OK))
+        {
+            Ui.Click(form.Cleaner, "BtnAnalyze_Click");
+            Assert.True(Ui.WaitFor(() => handoff!.IsCompleted && Ui.Field<object>(form.Cleaner, "_cts") == null));
+        }
 
         Assert.Contains(Loc.Get("Handoff_Busy"), _seen.Single());
         Assert.Equal(new[] { "Handoff B" }, Ticked(form));
+        Assert.Equal("Handoff B", Ui.Field<ListView>(form.Cleaner, "lvSummary").Items.Cast<ListViewItem>().Single().Text);
     }
 }
