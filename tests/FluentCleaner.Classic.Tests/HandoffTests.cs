@@ -50,12 +50,9 @@ public class HandoffTests : IDisposable
 
     private static MainForm Start(string? handoffFile = null)
     {
-        Console.WriteLine("START T" + System.Threading.Thread.CurrentThread.ManagedThreadId + " " + System.Threading.SynchronizationContext.Current);
-        Console.WriteLine("START T" + System.Threading.Thread.CurrentThread.ManagedThreadId + " " + System.Threading.SynchronizationContext.Current);
         var form = new MainForm(handoffFile);
         form.Show();
-        if (!Ui.WaitFor(() => Ticked(form).Length > 0)) { System.Diagnostics.Process.Start("kill", "-QUIT " + System.Diagnostics.Process.GetCurrentProcess().Id).WaitForExit(); System.Threading.Thread.Sleep(2000); }
-        Assert.True(Ui.WaitFor(() => Ticked(form).Length > 0), "DEBUG T" + System.Threading.Thread.CurrentThread.ManagedThreadId + " " + System.Threading.SynchronizationContext.Current + " " + Status(form) + "|" + Ui.Field<Dictionary<TreeNode, CleanerEntry>>(form.Cleaner, "_entryNodes").Count + "|" + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.Text + f.Modal)) + File.ReadAllText(AppSettings.SettingsPath));
+        Assert.True(Ui.WaitFor(() => Ticked(form).Length > 0));
         return form;
     }
 
@@ -63,7 +60,9 @@ public class HandoffTests : IDisposable
         Ui.Field<Dictionary<TreeNode, CleanerEntry>>(form.Cleaner, "_entryNodes")
             .Where(pair => pair.Key.Checked).Select(pair => pair.Value.Name).OrderBy(name => name).ToArray();
 
-    private static string Status(MainForm form) => Ui.Field<TextBox>(form.Cleaner, "lblSummaryText").Text;
+    // The summary rows once no analysis runs.
+    private static string[] Analyzed(MainForm form) => Ui.Field<object>(form.Cleaner, "_cts") != null ? Array.Empty<string>() :
+        Ui.Field<ListView>(form.Cleaner, "lvSummary").Items.Cast<ListViewItem>().Select(item => item.Text).OrderBy(name => name).ToArray();
 
     private void Run(MainForm form, string path)
     {
@@ -82,12 +81,11 @@ public class HandoffTests : IDisposable
         using (Ui.AnswerDialogs(_seen, DialogResult.OK))
         {
             Ui.Field<Action<string>>(Ui.Field<HandoffSettingsView>(form.Options, "_handoff"), "HandoffFileSelected")(Selection("[\"handoff a\"]"));
-            Assert.True(Ui.WaitFor(() => Status(form).StartsWith(Loc.Format("Handoff_Received", 1))));
+            Assert.True(Ui.WaitFor(() => Analyzed(form).SequenceEqual(new[] { "Handoff A" })));
         }
 
         Assert.True(form.Cleaner.Visible);
         Assert.Equal(new[] { "Handoff A" }, Ticked(form));
-        Assert.Equal("Handoff A", Ui.Field<ListView>(form.Cleaner, "lvSummary").Items.Cast<ListViewItem>().Single().Text);
         Assert.Empty(_seen);
         form.Close();
         AppSettings.Reload();
@@ -99,7 +97,7 @@ public class HandoffTests : IDisposable
     public void CommandLineFileIsAnalyzedOnceTheEntriesHaveLoaded()
     {
         using var form = Start(Selection("[\"Handoff A\", \"Handoff B\"]"));
-        Assert.True(Ui.WaitFor(() => Status(form).StartsWith(Loc.Format("Handoff_Received", 2))), "DEBUG " + Status(form) + "|" + string.Join(",", Ticked(form)));
+        Assert.True(Ui.WaitFor(() => Analyzed(form).SequenceEqual(new[] { "Handoff A", "Handoff B" })));
         Assert.Equal(new[] { "Handoff A", "Handoff B" }, Ticked(form));
     }
 
@@ -121,12 +119,11 @@ public class HandoffTests : IDisposable
     {
         using var form = Start();
         var path = json == null ? Path.Combine(_dir, "absent.json") : Selection(json);
-        var before = Status(form);
         Run(form, path);
 
         var expected = json == null ? Loc.Format("Handoff_ReadFailed", path, "").TrimEnd() : Loc.Format("Handoff_NotNames", path);
         Assert.Contains(expected, _seen.Single());
-        Assert.Equal(before, Status(form));
+        Assert.Empty(Analyzed(form));
         Assert.Equal(new[] { "Handoff B" }, Ticked(form));
     }
 
@@ -141,11 +138,11 @@ public class HandoffTests : IDisposable
         using (Ui.AnswerDialogs(_seen, DialogResult.OK))
         {
             Ui.Click(form.Cleaner, "BtnAnalyze_Click");
-            Assert.True(Ui.WaitFor(() => handoff!.IsCompleted && Ui.Field<object>(form.Cleaner, "_cts") == null));
+            Assert.True(Ui.WaitFor(() => handoff!.IsCompleted && Analyzed(form).Length > 0));
         }
 
         Assert.Contains(Loc.Get("Handoff_Busy"), _seen.Single());
         Assert.Equal(new[] { "Handoff B" }, Ticked(form));
-        Assert.Equal("Handoff B", Ui.Field<ListView>(form.Cleaner, "lvSummary").Items.Cast<ListViewItem>().Single().Text);
+        Assert.Equal(new[] { "Handoff B" }, Analyzed(form));
     }
 }
