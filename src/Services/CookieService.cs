@@ -76,7 +76,11 @@ internal static class CookieService
     {
         var kept = new HashSet<string>(AppSettings.Instance.CookieDomainsToKeep.Select(NormalizeDomain));
         kept.Remove("");
-        if (kept.Count == 0) return false;
+        // Cleaning calls this for every file it deletes: only a file named as a store is looked
+        // up among the stores.
+        string name = Path.GetFileName(path);
+        if (kept.Count == 0 || !Browsers.Any(b => b.Stores.Any(s => Path.GetFileName(s).Equals(name, StringComparison.OrdinalIgnoreCase))))
+            return false;
         string fullPath = Path.GetFullPath(path);
         var store = FindStores().FirstOrDefault(s => string.Equals(Path.GetFullPath(s.Path), fullPath, StringComparison.OrdinalIgnoreCase));
         if (store.Path == null) return false;
@@ -98,17 +102,17 @@ internal static class CookieService
         // Opera's Network folder, taken as a profile, finds the store of Opera's own folder again.
         .Distinct();
 
-    private static List<string> ReadDomains(Store store)
+    private static HashSet<string> ReadDomains(Store store)
     {
         using var connection = Open(store);
         using var command = connection.CreateCommand();
         command.CommandText = $"SELECT DISTINCT {store.Column} FROM {store.Table}";
         using var reader = command.ExecuteReader();
-        var domains = new List<string>();
+        var domains = new HashSet<string>();
         while (reader.Read())
         {
             string domain = NormalizeDomain(reader.GetString(0));
-            if (domain.Length > 0 && !domains.Contains(domain)) domains.Add(domain);
+            if (domain.Length > 0) domains.Add(domain);
         }
         return domains;
     }
