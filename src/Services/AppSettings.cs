@@ -63,10 +63,13 @@ public sealed class AppSettings
         return paths;
     }
 
-    public void Save()
+    public void Save() => SaveTo(SettingsPath);
+
+    /// <summary>Writes these settings as the settings file holds them, for example to export them.</summary>
+    public void SaveTo(string path)
     {
-        Directory.CreateDirectory(SettingsFolder);
-        File.WriteAllText(SettingsPath, JsonSerializer.Serialize(this, JsonOptions));
+        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+        File.WriteAllText(path, JsonSerializer.Serialize(this, JsonOptions));
     }
 
     /// <summary>Reads the saved file again, as a restart would.</summary>

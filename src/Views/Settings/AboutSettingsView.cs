@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.IO;
-using System.Text.Json;
 using System.Windows.Forms;
 using FluentCleaner.Classic.Services;
 using FluentCleaner.Services;
@@ -120,7 +118,7 @@ namespace FluentCleaner.Classic.Views.Settings
         {
             try
             {
-                File.WriteAllText(path, JsonSerializer.Serialize(AppSettings.Instance, new JsonSerializerOptions { WriteIndented = true }));
+                AppSettings.Instance.SaveTo(path);
                 lblTransferStatus.Text = Loc.Format("About_Exported", path);
             }
             catch (Exception ex)
