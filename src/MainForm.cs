@@ -115,8 +115,7 @@ public class MainForm : Form
     {
         if (_nav.Current == _cleaner)
             return;
-        // Leaving Options saves the page on screen; custom entries may have changed meanwhile.
-        _options.SaveCurrentPage();
+        // Custom entries may have changed while Options was shown.
         ShowView(_cleaner, btnNavCleaner);
         await _cleaner.RefreshCustomEntriesAsync();
     }
@@ -128,8 +127,11 @@ public class MainForm : Form
         ShowView(_options, btnNavOptions);
     }
 
+    /// <summary>Leaving Options, by its button or by a handoff, saves the page on screen.</summary>
     private void ShowView(Control view, Button selected)
     {
+        if (_nav.Current == _options && view != _options)
+            _options.SaveCurrentPage();
         _nav.SwitchView(view);
         foreach (var b in new[] { btnNavCleaner, btnNavOptions })
             b.BackColor = ReferenceEquals(b, selected) ? Color.FromArgb(193, 210, 238) : Color.White;
