@@ -107,7 +107,8 @@ public class MainForm : Form
 
     protected override void OnFormClosing(FormClosingEventArgs e)
     {
-        _options.SaveCurrentPage();
+        if (_nav.Current == _options)
+            _options.SaveCurrentPage();
         base.OnFormClosing(e);
     }
 
@@ -124,6 +125,8 @@ public class MainForm : Form
     {
         if (_nav.Current == _options)
             return;
+        // The Cleaner may have changed settings (exclusions, history) while Options was hidden.
+        _options.LoadFromSettings();
         ShowView(_options, btnNavOptions);
     }
 

@@ -6,16 +6,16 @@ DatabaseUpdateService downloads from, on 127.0.0.1, port 443 unless PORT is give
     python3 stubs/database-server.py FOLDER [PORT]
 Before it serves, it sets up this machine so the program's fixed https addresses reach it (needs
 root): it adds "127.0.0.1 downloads.example" to /etc/hosts when missing, makes a self-signed
-certificate for that name with openssl, and lets Mono trust it with `cert-sync --user`, for the
-user store under $XDG_CONFIG_HOME (run it with the same XDG_CONFIG_HOME as the program). It
-prints "serving" once it listens; a missing file or any other path answers 404.
+certificate for that name with openssl once (kept in $XDG_CONFIG_HOME/database-server and reused
+while valid), and lets Mono trust it with `cert-sync --user`, for the user store under
+$XDG_CONFIG_HOME (run it with the same XDG_CONFIG_HOME as the program). It prints "serving" once
+it listens; a missing file or any other path answers 404.
 """
 import http.server
 import os
 import ssl
 import subprocess
 import sys
-import tempfile
 
 HOST = "downloads.example"
 FILES = {
@@ -32,11 +32,16 @@ if not listed:
     with open("/etc/hosts", "a") as f:
         f.write(f"127.0.0.1 {HOST}\n")
 
-keys = tempfile.mkdtemp(prefix="database-server-")
+# One certificate for each settings folder, reused while it is valid for another day: given a new
+# certificate of the same name, cert-sync drops the trusted one and adds none.
+keys = os.path.join(os.environ.get("XDG_CONFIG_HOME") or os.path.expanduser("~/.config"), "database-server")
+os.makedirs(keys, exist_ok=True)
 cert, key = os.path.join(keys, "cert.pem"), os.path.join(keys, "key.pem")
-subprocess.run(["openssl", "req", "-x509", "-newkey", "rsa:2048", "-nodes", "-days", "2",
-                "-keyout", key, "-out", cert, "-subj", f"/CN={HOST}",
-                "-addext", f"subjectAltName=DNS:{HOST}"], check=True, capture_output=True)
+if subprocess.run(["openssl", "x509", "-checkend", "86400", "-noout", "-in", cert],
+                  capture_output=True).returncode != 0 or not os.path.isfile(key):
+    subprocess.run(["openssl", "req", "-x509", "-newkey", "rsa:2048", "-nodes", "-days", "825",
+                    "-keyout", key, "-out", cert, "-subj", f"/CN={HOST}",
+                    "-addext", f"subjectAltName=DNS:{HOST}"], check=True, capture_output=True)
 subprocess.run(["cert-sync", "--user", cert], check=True, capture_output=True)
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using FluentCleaner.Classic.Services;
@@ -26,6 +27,8 @@ public sealed class AppSettings
     public string Language { get; set; } = "";
     public bool Winapp3Enabled { get; set; }
 
+    /// <summary>Read into this set, so its case-insensitive comparer stays.</summary>
+    [JsonObjectCreationHandling(JsonObjectCreationHandling.Populate)]
     public HashSet<string> SelectedEntries { get; set; } = new(StringComparer.OrdinalIgnoreCase);
     /// <summary>True once the user's ticks have been saved; until then the Default flags apply.</summary>
     public bool CleanerSelectionInitialized { get; set; }
@@ -75,14 +78,21 @@ public sealed class AppSettings
     /// <summary>Reads the saved file again, as a restart would.</summary>
     public static void Reload() => Instance = Load(SettingsPath) ?? new AppSettings();
 
-    /// <summary>Null when the file is missing, unreadable or holds no settings object.</summary>
+    /// <summary>
+    /// Null when the file is missing, unreadable or holds no settings object: a JSON object that
+    /// names none of the settings is none.
+    /// </summary>
     public static AppSettings? Load(string path)
     {
         try
         {
-            return File.Exists(path)
-                ? JsonSerializer.Deserialize<AppSettings>(File.ReadAllText(path), JsonOptions)
-                : null;
+            if (!File.Exists(path))
+                return null;
+            var json = File.ReadAllText(path);
+            using (var doc = JsonDocument.Parse(json))
+                if (!doc.RootElement.EnumerateObject().Any(p => typeof(AppSettings).GetProperty(p.Name) != null))
+                    return null;
+            return JsonSerializer.Deserialize<AppSettings>(json, JsonOptions);
         }
         catch
         {

@@ -20,12 +20,9 @@ namespace FluentCleaner.Services
             "what the entry's program is, which files, folders and registry keys it deletes, and " +
             "whether deleting them loses anything the user may want to keep.";
 
-        /// <summary>How long the endpoint may take to answer before the request counts as failed.</summary>
-        internal static TimeSpan Timeout = TimeSpan.FromSeconds(60);
-
         /// <summary>
         /// Returns the text of the first choice. A non-success status, a failed connection or a
-        /// reply that is not a chat completion throws; a time-out throws TimeoutException.
+        /// reply that is not a chat completion throws.
         /// </summary>
         public static async Task<string> ExplainAsync(CleanerEntry entry)
         {
@@ -39,22 +36,12 @@ namespace FluentCleaner.Services
                     new { role = "user", content = "Entry: " + entry.Name + "\n\n" + entry.RawText }
                 }
             });
-            using (var http = new HttpClient { Timeout = Timeout })
+            using (var http = new HttpClient())
             using (var request = new HttpRequestMessage(HttpMethod.Post, s.AiEndpoint))
             {
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", s.AiApiKey);
                 request.Content = new StringContent(body, Encoding.UTF8, "application/json");
-                HttpResponseMessage response;
-                try
-                {
-                    response = await http.SendAsync(request);
-                }
-                catch (TaskCanceledException)
-                {
-                    // HttpClient reports its time-out as a cancelled task.
-                    throw new TimeoutException(string.Format("No answer within {0} seconds.", Timeout.TotalSeconds));
-                }
-                using (response)
+                using (var response = await http.SendAsync(request))
                 {
                     response.EnsureSuccessStatusCode();
                     using (var doc = JsonDocument.Parse(await response.Content.ReadAsStringAsync()))

@@ -639,15 +639,15 @@ namespace FluentCleaner.Classic.Views
             }
             finally
             {
+                // Progress reports that the last entry posted are handled first, so none of them
+                // overwrites the summary below; the view is idle only once that is written.
+                await Task.Yield();
                 btnAnalyze.Text = Loc.Get("Cleaner_BtnAnalyze");
                 _cts.Dispose();
                 _cts = null;
                 SetBusy(false);
             }
 
-            // Progress reports that the last entry posted are handled first, so none of them
-            // overwrites the summary below.
-            await Task.Yield();
             _summarySorter.KeySelector = SummarySortKey;
             // Column 3 is the size column and its key is TotalBytes, so the largest results come
             // first.

@@ -88,8 +88,6 @@ namespace FluentCleaner.Classic.Views
         private void NavExclusions_Click(object? sender, EventArgs e)
         {
             SelectSubNavButton(btnNavExclusions);
-            // Reloaded on each visit, since the Cleaner's detail list adds exclusions meanwhile.
-            _exclusions.LoadFromSettings();
             ShowPage(_exclusions, Loc.Get("Options_TitleExclusions"), Loc.Get("Options_SubtitleExclusions"));
         }
 

@@ -153,15 +153,18 @@ public class AboutTests : IDisposable
         AppSettings.Instance.Save();
         var settings = AppSettings.Instance;
         var path = Path.GetTempFileName();
-        File.WriteAllText(path, "notes, not settings");
         using var about = new AboutSettingsView();
         var raised = false;
         about.SettingsImported += (_, _) => raised = true;
-        var seen = new List<string>();
+        // Not JSON, and a JSON object that names none of the settings.
+        foreach (var text in new[] { "notes, not settings", "{\"hello\": \"world\"}" })
+        {
+            File.WriteAllText(path, text);
+            var seen = new List<string>();
+            using (Ui.AnswerDialogs(seen, DialogResult.OK)) Ui.Call(about, "ImportSettings", path);
+            Assert.Contains(Loc.Get("About_ImportInvalid"), Assert.Single(seen));
+        }
 
-        using (Ui.AnswerDialogs(seen, DialogResult.OK)) Ui.Call(about, "ImportSettings", path);
-
-        Assert.Contains(Loc.Get("About_ImportInvalid"), Assert.Single(seen));
         Assert.False(raised);
         Assert.Same(settings, AppSettings.Instance);
         AppSettings.Reload();

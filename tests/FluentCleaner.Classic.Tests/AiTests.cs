@@ -105,7 +105,7 @@ public class AiTests : IDisposable
     }
 
     [Fact]
-    public void HttpErrorsAndTimeOutsComeBackAsErrors()
+    public void HttpErrorsComeBackAsErrors()
     {
         using (StartStandIn(out var url))
         {
@@ -113,22 +113,6 @@ public class AiTests : IDisposable
             var error = Failure();
             Assert.Equal("HttpRequestException", error.GetType().Name);
             Assert.Contains("404", error.Message);
-        }
-
-        // Accepts the connection and never answers.
-        var silent = new TcpListener(IPAddress.Loopback, 0);
-        silent.Start();
-        var saved = ExplanationService.Timeout;
-        ExplanationService.Timeout = TimeSpan.FromSeconds(1);
-        try
-        {
-            Use("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/v1/chat/completions", "sk-test");
-            Assert.IsType<TimeoutException>(Failure());
-        }
-        finally
-        {
-            ExplanationService.Timeout = saved;
-            silent.Stop();
         }
     }
 

@@ -77,6 +77,7 @@ public class CleanerViewTests
             category.Nodes[1].Checked = true;
         }
         AppSettings.Reload();
+        Assert.Contains("tool b", AppSettings.Instance.SelectedEntries);
         using var again = Start(null);
         Assert.True(Node(again.Cleaner, "treeApps", "Tool B *").Checked);
     }
@@ -216,9 +217,11 @@ public class CleanerViewTests
         using (var form = new MainForm())
         {
             form.Show();
-            AppSettings.Instance.GlobalExclusions.Add("PATH|/tmp/a"); // as the Cleaner's detail list adds one
             Ui.Click(form, "NavOptions_Click");
             Ui.Click(form.Options, "NavExclusions_Click");
+            Ui.Click(form, "NavCleaner_Click");
+            AppSettings.Instance.GlobalExclusions.Add("PATH|/tmp/a"); // as the Cleaner's detail list adds one
+            Ui.Click(form, "NavOptions_Click");
             var page = Ui.Field<ExclusionsSettingsView>(form.Options, "_exclusions");
             var box = Ui.Field<TextBox>(page, "txtNewExclusion");
             var list = Ui.Field<ListBox>(page, "lstExclusions");
@@ -241,9 +244,12 @@ public class CleanerViewTests
             Assert.Empty(Ui.Field<ListView>(history, "lstHistory").Items);
             Ui.Field<CheckBox>(history, "chkCleanHistoryEnabled").Checked = false;
             Ui.Click(form.Options, "NavExclusions_Click");
+            Ui.Click(form, "NavCleaner_Click");
+            AppSettings.Instance.GlobalExclusions.Add("PATH|/tmp/b");
+            AppSettings.Instance.Save();
         }
         AppSettings.Reload();
-        Assert.Equal(new[] { "REG|HKCU\\Software\\X" }, AppSettings.Instance.GlobalExclusions);
+        Assert.Equal(new[] { "REG|HKCU\\Software\\X", "PATH|/tmp/b" }, AppSettings.Instance.GlobalExclusions);
         Assert.False(AppSettings.Instance.GlobalExclusionsEnabled);
         Assert.False(AppSettings.Instance.CleanHistoryEnabled);
         Assert.Empty(AppSettings.Instance.CleanHistory);

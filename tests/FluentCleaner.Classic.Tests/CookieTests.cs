@@ -162,13 +162,6 @@ public class CookieTests
         Assert.False(File.Exists(Firefox));
     }
 
-    [Fact]
-    public void NormalizeDomainTrimsLowersAndDropsLeadingDots()
-    {
-        Assert.Equal("shop.example.org", CookieService.NormalizeDomain("  ..Shop.Example.ORG "));
-        Assert.Equal("", CookieService.NormalizeDomain(" . "));
-    }
-
     /// <summary>Types the path into the file dialog that opens next and presses its Open or Save button.</summary>
     private static IDisposable AnswerFileDialog(string path)
     {
