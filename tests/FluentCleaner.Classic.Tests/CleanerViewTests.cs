@@ -247,6 +247,7 @@ public class CleanerViewTests
             Ui.Click(form, "NavCleaner_Click");
             AppSettings.Instance.GlobalExclusions.Add("PATH|/tmp/b");
             AppSettings.Instance.Save();
+            form.Close();
         }
         AppSettings.Reload();
         Assert.Equal(new[] { "REG|HKCU\\Software\\X", "PATH|/tmp/b" }, AppSettings.Instance.GlobalExclusions);
