@@ -88,11 +88,12 @@ public sealed class AppSettings
         {
             if (!File.Exists(path))
                 return null;
-            var json = File.ReadAllText(path);
-            using (var doc = JsonDocument.Parse(json))
-                if (!doc.RootElement.EnumerateObject().Any(p => typeof(AppSettings).GetProperty(p.Name) != null))
-                    return null;
-            return JsonSerializer.Deserialize<AppSettings>(json, JsonOptions);
+            using var doc = JsonDocument.Parse(File.ReadAllText(path));
+            // The names that the serializer reads, so ignored and static properties don't count.
+            var known = JsonOptions.GetTypeInfo(typeof(AppSettings)).Properties;
+            return doc.RootElement.EnumerateObject().Any(p => known.Any(k => k.Name == p.Name))
+                ? doc.RootElement.Deserialize<AppSettings>(JsonOptions)
+                : null;
         }
         catch
         {
