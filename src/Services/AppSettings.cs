@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
 using FluentCleaner.Classic.Services;
 using FluentCleaner.Models;
 
@@ -15,7 +16,12 @@ namespace FluentCleaner.Services;
 /// </summary>
 public sealed class AppSettings
 {
-    private static readonly JsonSerializerOptions JsonOptions = new() { WriteIndented = true };
+    private static readonly JsonSerializerOptions JsonOptions = new()
+    {
+        WriteIndented = true,
+        // Set here, as GetTypeInfo in Load needs a resolver before the first Serialize sets one.
+        TypeInfoResolver = new DefaultJsonTypeInfoResolver(),
+    };
 
     /// <summary>%AppData%\FluentCleaner, the folder that also holds Custom.ini and auto.log.</summary>
     public static string SettingsFolder => Path.Combine(

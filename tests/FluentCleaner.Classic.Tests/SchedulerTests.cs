@@ -56,16 +56,18 @@ public class SchedulerTests
     }
 
     [Fact]
-    public void RunningTheTaskCleansTheDefaultSelectionAndWritesAutoLog()
+    public void RunningTheTaskCleansTheSavedSelectionAndWritesAutoLog()
     {
         var dirs = CommandLineTests.MakeEntries();
+        // Written by hand and read first thing at the program's start: only the non-Default entry.
+        File.WriteAllText(AppSettings.SettingsPath, "{\"SelectedEntries\": [\"try other\"], \"CleanerSelectionInitialized\": true}");
         TaskSchedulerService.CreateOrUpdate(SchedulerFrequency.Daily, TimeSpan.FromHours(9), false);
 
         using (var run = Process.Start(new ProcessStartInfo("schtasks.exe", "/Run /TN \"FluentCleaner Classic\"") { UseShellExecute = false }))
             run.WaitForExit();
 
-        Assert.False(File.Exists(Path.Combine(dirs[0], "a.tmp")));
-        Assert.True(File.Exists(Path.Combine(dirs[1], "a.tmp")));
-        Assert.Contains(" clean\n  Try Temp: 1 files", File.ReadAllText(CommandLineTests.AutoLog).Replace("\r", ""));
+        Assert.True(File.Exists(Path.Combine(dirs[0], "a.tmp")));
+        Assert.False(File.Exists(Path.Combine(dirs[1], "a.tmp")));
+        Assert.Contains(" clean\n  Try Other: 1 files", File.ReadAllText(CommandLineTests.AutoLog).Replace("\r", ""));
     }
 }
