@@ -42,6 +42,11 @@ namespace FluentCleaner.Classic.Views
         /// </summary>
         private CancellationTokenSource _cts;
         /// <summary>
+        /// Set by SetBusy, so also true while the tree menu's Clean analyzes and while a clean runs
+        /// its post-clean tasks; no second analysis or clean starts while it is set.
+        /// </summary>
+        private bool _busy;
+        /// <summary>
         /// Set only while the detail panel shows this result.
         /// </summary>
         private ScanResult _detailResult;
@@ -237,6 +242,9 @@ namespace FluentCleaner.Classic.Views
         {
             treeWindows.Nodes.Clear();
             treeApps.Nodes.Clear();
+            // The bold fonts of the previous build go with their category nodes.
+            foreach (var category in _categoryEntries.Keys)
+                category.NodeFont.Dispose();
             _categoryEntries.Clear();
             _entryNodes.Clear();
 
@@ -372,8 +380,8 @@ namespace FluentCleaner.Classic.Views
                 _contextNodes = new List<TreeNode>();
             }
 
-            miAnalyzeEntry.Enabled = _contextEntries.Count > 0;
-            miCleanEntry.Enabled = _contextEntries.Count > 0;
+            miAnalyzeEntry.Enabled = _contextEntries.Count > 0 && !_busy;
+            miCleanEntry.Enabled = _contextEntries.Count > 0 && !_busy;
             miExplainEntry.Enabled = _contextEntry != null;
             miShowSource.Enabled = _contextEntry != null;
             miCheckAll.Enabled = _contextNodes.Count > 0;
@@ -417,9 +425,8 @@ namespace FluentCleaner.Classic.Views
         /// </summary>
         internal async Task<List<string>> AnalyzeCrapCheckThisHandoffAsync(HashSet<string> names)
         {
-            // _cts is set by both analysis and clean, so a handoff is refused while either one
-            // runs.
-            if (_cts != null)
+            // A handoff is refused while an analysis or clean runs.
+            if (_busy)
                 throw new InvalidOperationException(Loc.Get("Handoff_Busy"));
 
             _suppressCheckEvents = true;
@@ -458,14 +465,14 @@ namespace FluentCleaner.Classic.Views
 
         private async void MiAnalyzeEntry_Click(object sender, EventArgs e)
         {
-            if (_contextEntries.Count == 0)
+            if (_contextEntries.Count == 0 || _busy)
                 return;
             await RunAnalyzeAsync(_contextEntries);
         }
 
         private async void MiCleanEntry_Click(object sender, EventArgs e)
         {
-            if (_contextEntries.Count == 0)
+            if (_contextEntries.Count == 0 || _busy)
                 return;
 
             // Same confirmation Run Cleaner enforces for checked Internal=No entries.
@@ -519,9 +526,11 @@ namespace FluentCleaner.Classic.Views
             // Copied to a local because _contextEntry can change before the dialog's Shown handler
             // runs.
             var entry = _contextEntry;
-            var dlg = new ExplainDialog(entry.Name);
-            dlg.Shown += async (s, ev) => await dlg.LoadAsync(entry);
-            dlg.ShowDialog(FindForm());
+            using (var dlg = new ExplainDialog(entry.Name))
+            {
+                dlg.Shown += async (s, ev) => await dlg.LoadAsync(entry);
+                dlg.ShowDialog(FindForm());
+            }
         }
 
         private void MiShowSource_Click(object sender, EventArgs e)
@@ -924,7 +933,7 @@ namespace FluentCleaner.Classic.Views
 
         private async void BtnDetailDelete_Click(object sender, EventArgs e)
         {
-            if (_detailResult == null)
+            if (_detailResult == null || _busy)
                 return;
 
             // Captured before ShowSummary clears _detailResult.
@@ -1054,6 +1063,7 @@ namespace FluentCleaner.Classic.Views
                 progressBar.Visible = showProgress;
                 lblProgressPercent.Visible = showProgress;
             }
+            _busy = busy;
             btnAnalyze.Enabled = !busy;
             btnClean.Enabled = !busy;
         }

@@ -109,9 +109,10 @@ namespace FluentCleaner.Classic.Views
         private void NavHistory_Click(object? sender, EventArgs e)
         {
             SelectSubNavButton(btnNavHistory);
-            // Reloaded on each visit so the history list is current when shown.
-            _history.LoadHistory();
             ShowPage(_history, Loc.Get("Options_TitleHistory"), Loc.Get("Options_SubtitleHistory"));
+            // Reloaded on each visit so the history list is current when shown. ShowPage has
+            // saved the page first, so a second click keeps an unsaved change to the check box.
+            _history.LoadHistory();
         }
 
         private void NavAi_Click(object? sender, EventArgs e)
@@ -123,9 +124,10 @@ namespace FluentCleaner.Classic.Views
         private void NavScheduler_Click(object? sender, EventArgs e)
         {
             SelectSubNavButton(btnNavScheduler);
-            // Reloaded on each visit so the page reflects the stored schedule.
-            _scheduler.LoadFromSettings();
             ShowPage(_scheduler, Loc.Get("Options_TitleScheduler"), Loc.Get("Options_SubtitleScheduler"));
+            // Reloaded on each visit so the page reflects the stored schedule. ShowPage has saved
+            // the page first, so a second click keeps its unsaved edits.
+            _scheduler.LoadFromSettings();
         }
 
         private void NavHandoff_Click(object? sender, EventArgs e)

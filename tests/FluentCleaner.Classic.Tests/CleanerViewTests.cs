@@ -157,6 +157,19 @@ public class CleanerViewTests
         }
         Assert.Equal(new[] { "Ty 1" }, AppSettings.Instance.SelectedEntries.Where(n => n.StartsWith("Ty")));
 
+        // The menu's Analyze on Ty 2, picked while Analyze runs, is refused: the run lists Ty 1 alone.
+        var status = Ui.Field<TextBox>(view, "lblSummaryText");
+        var once = true;
+        status.TextChanged += (_, _) =>
+        {
+            if (!once || status.Text != L.Format("Cleaner_Analyzing", "Ty 1")) return;
+            once = false;
+            RightClick(view, "treeApps", "Ty 2");
+            Ui.Click(view, "MiAnalyzeEntry_Click");
+        };
+        Click(view, "BtnAnalyze_Click");
+        Assert.Equal(new[] { "Ty 1" }, Rows(Summary(view)));
+
         RightClick(view, "treeApps", "Ty");
         Click(view, "MiAnalyzeEntry_Click");
         Assert.Equal(new[] { "Ty 1" }, Rows(Summary(view)));
