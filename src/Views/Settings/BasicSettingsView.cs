@@ -30,11 +30,12 @@ namespace FluentCleaner.Classic.Views.Settings
         /// <summary>True while LoadFromSettings selects the stored language, so no prompt shows.</summary>
         private bool _loading;
 
-/// <summary>
-/// Localization must come before LoadFromSettings, because it fills the language list that
-/// LoadFromSettings then selects from.
-/// </summary>
-public BasicSettingsView() { InitializeComponent(); ApplyLocalization(); LoadFromSettings(); }
+        /// <summary>
+        /// Localization must come before LoadFromSettings, because it fills the language list that
+        /// LoadFromSettings then selects from.
+        /// </summary>
+        public BasicSettingsView() { InitializeComponent(); ApplyLocalization(); LoadFromSettings(); }
+
         private void ApplyLocalization()
         {
             grpLanguage.Text = Loc.Get("BasicSettings_GrpLanguage");

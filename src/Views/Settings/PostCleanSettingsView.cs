@@ -16,10 +16,12 @@ namespace FluentCleaner.Classic.Views.Settings
         private GroupBox grpPostClean;
         private CheckBox chkPostCleanEnabled;
         private TextBox txtPostCleanCommands;
-/// <summary>
-/// Localization runs after InitializeComponent so it replaces the designer's English text.
-/// </summary>
-public PostCleanSettingsView() { InitializeComponent(); ApplyLocalization(); LoadFromSettings(); }
+
+        /// <summary>
+        /// Localization runs after InitializeComponent so it replaces the designer's English text.
+        /// </summary>
+        public PostCleanSettingsView() { InitializeComponent(); ApplyLocalization(); LoadFromSettings(); }
+
         private void ApplyLocalization()
         {
             chkPostCleanEnabled.Text = Loc.Get("PostClean_ChkEnabled");

@@ -23,11 +23,13 @@ namespace FluentCleaner.Classic.Views.Settings
         private Button btnApply;
         private Label lblResult;
         private LinkLabel lnkOpenScheduler;
-/// <summary>
-/// Localization must come before LoadFromSettings, because it clears and refills the frequency
-/// items that LoadFromSettings then selects by index.
-/// </summary>
-public SchedulerSettingsView() { InitializeComponent(); ApplyLocalization(); LoadFromSettings(); }
+
+        /// <summary>
+        /// Localization must come before LoadFromSettings, because it clears and refills the frequency
+        /// items that LoadFromSettings then selects by index.
+        /// </summary>
+        public SchedulerSettingsView() { InitializeComponent(); ApplyLocalization(); LoadFromSettings(); }
+
         private void ApplyLocalization()
         {
             lnkOpenScheduler.Text = Loc.Get("Scheduler_LnkOpen");
