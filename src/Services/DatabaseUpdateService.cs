@@ -17,8 +17,8 @@ namespace FluentCleaner.Classic.Services
         private const string Winapp3Url =
             "https://downloads.example/community/master/Winapp3/Winapp3.ini";
 
-        public static string Winapp2LocalPath   => System.IO.Path.Combine(AppContext.BaseDirectory, "Winapp2.ini");
-        public static string Winapp3LocalPath   => System.IO.Path.Combine(AppContext.BaseDirectory, "Winapp3.ini");
+        public static string Winapp2LocalPath   => Path.Combine(AppContext.BaseDirectory, "Winapp2.ini");
+        public static string Winapp3LocalPath   => Path.Combine(AppContext.BaseDirectory, "Winapp3.ini");
 
         public static Task<long> UpdateWinapp2Async() => DownloadAsync(Winapp2Url, Winapp2LocalPath);
         public static Task<long> UpdateWinapp3Async() => DownloadAsync(Winapp3Url, Winapp3LocalPath);

@@ -69,7 +69,7 @@ public class Winapp2Parser
                 list.Add(value);
             }
             else if (key.Equals("LangSecRef", StringComparison.OrdinalIgnoreCase))
-                current.LangSecRef = int.TryParse(value, out var code) ? code : (int?)null;
+                current.LangSecRef = int.TryParse(value, out var code) ? code : null;
             else if (key.Equals("Section", StringComparison.OrdinalIgnoreCase))
                 current.Section = value;
             else if (key.Equals("Warning", StringComparison.OrdinalIgnoreCase))

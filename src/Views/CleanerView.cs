@@ -161,9 +161,7 @@ namespace FluentCleaner.Classic.Views
             {
                 // Parsing and detection run off the UI thread; the await returns here on the UI
                 // thread before the trees are touched.
-                var result = await Task.Run(() => LoadEntriesCoreAsync());
-                var allEntries = result.entries;
-                var totalDbEntries = result.totalCount;
+                var (allEntries, totalDbEntries) = await Task.Run(() => LoadEntriesCoreAsync());
                 _allEntries = allEntries;
                 PopulateTrees(allEntries);
                 SetStatus(Loc.Format("Cleaner_AnalysisReady", allEntries.Count, totalDbEntries));
@@ -882,10 +880,9 @@ namespace FluentCleaner.Classic.Views
             if (column == 2)
             {
                 var path = item.SubItems[1].Text;
-                long size = 0;
                 // Registry rows have no entry in FileSizes and sort as -1, below every file
                 // including 0-byte ones. With no detail result open, every row gets -1.
-                return _detailResult != null && _detailResult.FileSizes.TryGetValue(path, out size) ? size : -1L;
+                return _detailResult != null && _detailResult.FileSizes.TryGetValue(path, out var size) ? size : -1L;
             }
             return item.SubItems[column].Text;
         }

@@ -46,7 +46,7 @@ namespace FluentCleaner.Classic.Views.Settings
 
             _languages = Loc.GetAvailableLanguages();
             cboLanguage.Items.Clear();
-            cboLanguage.Items.AddRange(_languages.Select(l => (object)l.DisplayName).ToArray());
+            cboLanguage.Items.AddRange(_languages.Select(l => l.DisplayName).ToArray());
 
             // The translator line belongs to the translation in use and only shows when it names
             // someone; it is a link only when the translation also gives a website.

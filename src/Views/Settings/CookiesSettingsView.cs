@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using FluentCleaner.Classic.Services;
+using FluentCleaner.Services;
 
 namespace FluentCleaner.Classic.Views.Settings
 {
@@ -45,7 +46,7 @@ namespace FluentCleaner.Classic.Views.Settings
         public void LoadFromSettings()
         {
             _kept.Clear();
-            foreach (string domain in FluentCleaner.Services.AppSettings.Instance.CookieDomainsToKeep
+            foreach (string domain in AppSettings.Instance.CookieDomainsToKeep
                          .Select(CookieService.NormalizeDomain))
                 if (domain.Length > 0) _kept.Add(domain);
             RefreshLists();
@@ -54,7 +55,7 @@ namespace FluentCleaner.Classic.Views.Settings
         public void Save()
         {
             // Stored sorted ordinally, while the lists display in current-culture order.
-            FluentCleaner.Services.AppSettings.Instance.CookieDomainsToKeep = _kept
+            AppSettings.Instance.CookieDomainsToKeep = _kept
                 .OrderBy(domain => domain, StringComparer.OrdinalIgnoreCase)
                 .ToList();
         }
