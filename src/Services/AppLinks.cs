@@ -14,14 +14,14 @@ namespace FluentCleaner.Classic.Services
         public const string Donate   = "https://www.paypal.com/donate/?hosted_button_id=YOUR_HOSTED_BUTTON_ID";
         public const string KoFi     = "https://ko-fi.com/calvelio";
         public const string Help     = "https://github.com/calvelio/FluentCleaner/blob/main/FluentCleaner.Classic/HELP.md";
-        public const string Inspector= "https://calvelio.github.io/FluentCleaner/";
+        public const string Inspector = "https://calvelio.github.io/FluentCleaner/";
 
         /// <summary>
         /// Both values are escaped so spaces or '&amp;' cannot break the query. For example, "1.2
         /// beta" becomes "1.2%20beta".
         /// </summary>
         public static string CreateInspectorUrl(string edition, string version) =>
-            $"https://calvelio.github.io/FluentCleaner/?edition={Uri.EscapeDataString(edition)}&version={Uri.EscapeDataString(version)}";
+            $"{Inspector}?edition={Uri.EscapeDataString(edition)}&version={Uri.EscapeDataString(version)}";
 
         /// <summary>
         /// The amount is a whole number, so no fractional donation can be encoded. The currency
